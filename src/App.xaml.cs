@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WFPreview
+{
+    public partial class App : Application
+    {
+    }
+}
