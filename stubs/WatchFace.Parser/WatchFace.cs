@@ -1,0 +1,38 @@
+// Stand-in for the WatchFace.Parser library, which no registry serves: the face model that the
+// program reads from and writes to JSON.
+using System.Collections.Generic;
+
+namespace WatchFace.Parser
+{
+    /// <summary>
+    /// A face is a background and a list of elements, each one image drawn at its place; image N
+    /// is the file N.png in the face's folder. Either part may be left out.
+    /// </summary>
+    public class WatchFace
+    {
+        public ImageElement Background { get; set; }
+        public List<ImageElement> Elements { get; set; }
+
+        /// <summary>The face's images in drawing order: the background first, then the elements.</summary>
+        public IEnumerable<ImageElement> Images()
+        {
+            if (Background != null)
+                yield return Background;
+            if (Elements != null)
+                foreach (var element in Elements)
+                    yield return element;
+        }
+    }
+
+    public class ImageElement
+    {
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int ImageIndex { get; set; }
+    }
+
+    /// <summary>The program only declares a property of this type.</summary>
+    public class Reader
+    {
+    }
+}
