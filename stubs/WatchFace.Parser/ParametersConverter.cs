@@ -11,7 +11,7 @@ namespace WatchFace.Parser.Utils
         /// <summary>One parameter for each image of the face, in drawing order.</summary>
         public static List<Parameter> Build(WatchFace wf, string path)
         {
-            return wf.Images().Select(e => new Parameter { X = e.X, Y = e.Y, ImageIndex = e.ImageIndex }).ToList();
+            return wf.Images().ToList();
         }
     }
 }

@@ -23,7 +23,6 @@ namespace WatchFace.Parser
         /// <summary>Loads the images 0 up to the highest index that the face refers to.</summary>
         public void Process(WatchFace wf, string path)
         {
-            Images.Clear();
             var count = wf.Images().Select(e => e.ImageIndex + 1).DefaultIfEmpty(0).Max();
             for (var i = 0; i < count; i++)
             {

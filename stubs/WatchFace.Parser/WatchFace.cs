@@ -1,6 +1,7 @@
 // Stand-in for the WatchFace.Parser library, which no registry serves: the face model that the
-// program reads from and writes to JSON.
+// program reads from JSON.
 using System.Collections.Generic;
+using WatchFace.Parser.Models;
 
 namespace WatchFace.Parser
 {
@@ -10,11 +11,11 @@ namespace WatchFace.Parser
     /// </summary>
     public class WatchFace
     {
-        public ImageElement Background { get; set; }
-        public List<ImageElement> Elements { get; set; }
+        public Parameter Background { get; set; }
+        public List<Parameter> Elements { get; set; }
 
         /// <summary>The face's images in drawing order: the background first, then the elements.</summary>
-        public IEnumerable<ImageElement> Images()
+        public IEnumerable<Parameter> Images()
         {
             if (Background != null)
                 yield return Background;
@@ -22,13 +23,6 @@ namespace WatchFace.Parser
                 foreach (var element in Elements)
                     yield return element;
         }
-    }
-
-    public class ImageElement
-    {
-        public int X { get; set; }
-        public int Y { get; set; }
-        public int ImageIndex { get; set; }
     }
 
     /// <summary>The program only declares a property of this type.</summary>
