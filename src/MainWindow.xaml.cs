@@ -153,8 +153,7 @@ namespace WFPreview
             directory = System.IO.Path.GetDirectoryName(watchFilename);
             try
             {
-                DefineResources(directory, wf);
-                return true;
+                return DefineResources(directory, wf);
             }
             catch (Exception)
             {
@@ -166,10 +165,10 @@ namespace WFPreview
 
         /// <summary>
         /// Loads the images the face refers to from the given folder, checks them, builds the
-        /// parameters and renders the preview. Errors are reported in message boxes and never
-        /// propagate.
+        /// parameters and renders the preview. Returns true only when the preview renders; errors
+        /// are reported in message boxes and never propagate.
         /// </summary>
-        private void DefineResources(string directory, WatchFace.Parser.WatchFace wf)
+        private bool DefineResources(string directory, WatchFace.Parser.WatchFace wf)
         {
             try
             {
@@ -180,6 +179,7 @@ namespace WFPreview
                 try
                 {
                     ProcessResources(parameters, resLoader.Images);
+                    return true;
                 } catch (Exception ex)
                 {
                     MessageBox.Show("Unable to find resources\n" + ex.Message);
@@ -188,7 +188,7 @@ namespace WFPreview
             {
                 MessageBox.Show("Unable to find resources\n" + ex.Message);
             }
-
+            return false;
         }
         /// <summary>
         /// Returns null after showing the error when reading or parsing fails; callers must check
@@ -225,14 +225,15 @@ namespace WFPreview
             // The 126x294 bitmap exists only to supply screen DPI; every resource bitmap is set to
             // that DPI so the preview composes them at pixel size rather than scaling by each
             // file's own DPI.
-            var graphics = System.Drawing.Graphics.FromImage(new Bitmap(126, 294));
-            foreach (var x in images)
-            {
-                x.Bitmap.SetResolution(graphics.DpiX, graphics.DpiY);
-            }
+            using (var screen = new Bitmap(126, 294))
+            using (var graphics = System.Drawing.Graphics.FromImage(screen))
+                foreach (var x in images)
+                {
+                    x.Bitmap.SetResolution(graphics.DpiX, graphics.DpiY);
+                }
 
-            System.Drawing.Image previewImage = PreviewGenerator.CreateImage(parameters, images, new WatchState());
-            wfacePreview.Source = ToBitmapImage((System.Drawing.Bitmap)previewImage);
+            using (System.Drawing.Image previewImage = PreviewGenerator.CreateImage(parameters, images, new WatchState()))
+                wfacePreview.Source = ToBitmapImage((System.Drawing.Bitmap)previewImage);
         }
 
         private BitmapImage ToBitmapImage(System.Drawing.Bitmap bitmap)
