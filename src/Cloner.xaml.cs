@@ -14,8 +14,8 @@ namespace WFPreview
     {
         string src { get; set; }
         string dest { get; set; }
-        byte[] yourBinary { get; set; }
-        byte[] buffer { get; set; }
+        byte[] srcHeader { get; set; }
+        byte[] destHeader { get; set; }
 
         public Cloner()
         {
@@ -26,14 +26,11 @@ namespace WFPreview
         {
             // Configure open file dialog box
             var dlg = new Microsoft.Win32.OpenFileDialog();
-            {
-                dlg.DefaultExt = ".bin"; // Default file extension
-                dlg.Filter = "Watch Face files|*.bin|Old Amazfit Watch Face files|*.face|Amazfit Watch Face Files|*.bwf|Any|*.*";
-            }
+            dlg.DefaultExt = ".bin"; // Default file extension
+            dlg.Filter = "Watch Face files|*.bin|Old Amazfit Watch Face files|*.face|Amazfit Watch Face Files|*.bwf|Any|*.*";
 
             // Show open file dialog box
-            var nt = dlg.ShowDialog();
-            if (nt == true)
+            if (dlg.ShowDialog() == true)
             {
                 src = dlg.FileName;
                 FromWF.Text = System.IO.Path.GetFileName(src);
@@ -44,14 +41,11 @@ namespace WFPreview
         {
             // Configure open file dialog box
             var dlg = new Microsoft.Win32.OpenFileDialog();
-            {
-                dlg.DefaultExt = ".bin"; // Default file extension
-                dlg.Filter = "Watch Face files|*.bin|Old Amazfit Watch Face files|*.face|Amazfit Watch Face Files|*.bwf|Any|*.*";
-            }
+            dlg.DefaultExt = ".bin"; // Default file extension
+            dlg.Filter = "Watch Face files|*.bin|Old Amazfit Watch Face files|*.face|Amazfit Watch Face Files|*.bwf|Any|*.*";
 
             // Show open file dialog box
-            var nt = dlg.ShowDialog();
-            if (nt == true)
+            if (dlg.ShowDialog() == true)
             {
                 dest = dlg.FileName;
                 ToWF.Text = System.IO.Path.GetFileName(dest);
@@ -92,7 +86,7 @@ namespace WFPreview
 
                     // The source header is held on the window so the second block can copy it onto
                     // the target's header.
-                    yourBinary = header;
+                    srcHeader = header;
                     fs.Flush();
                 }
 
@@ -106,14 +100,14 @@ namespace WFPreview
                         return;
                     }
 
-                    buffer = header;
+                    destHeader = header;
                     // Byte 83 of the target's own header is saved before the copy and written back
                     // after it, so it is the one header byte the target keeps; all other 86 bytes
                     // come from the source.
-                    byte keptByte = buffer[83];
-                    yourBinary.CopyTo(buffer, 0);
+                    byte keptByte = destHeader[83];
+                    srcHeader.CopyTo(destHeader, 0);
 
-                    buffer[83] = keptByte;
+                    destHeader[83] = keptByte;
                     fs.Flush();
                 }
 
@@ -121,7 +115,7 @@ namespace WFPreview
                 // overwritten and everything after them stays as it was.
                 using (FileStream fs = File.OpenWrite(dest))
                 {
-                    fs.Write(buffer, 0, 87);
+                    fs.Write(destHeader, 0, 87);
                     MessageBox.Show("Done.");
                     fs.Flush();
                     this.Close();
