@@ -29,8 +29,8 @@ namespace WFPreview
         public static WatchFace.Parser.WatchFace watchFace { get; private set; }
         private void Loader_Click(object sender, RoutedEventArgs e)
         {
-            var resLoader = new Cloner();
-            resLoader.Show();
+            var cloner = new Cloner();
+            cloner.Show();
         }
 
         private string watchFilename = null;
@@ -204,8 +204,7 @@ namespace WFPreview
                     // The editor shows the raw file text even when it then fails to parse, so the
                     // user can correct it.
                     jsonContainer.Text = jsonStr;
-                    var input = jsonStr;
-                    return JsonConvert.DeserializeObject<WatchFace.Parser.WatchFace>(input, new JsonSerializerSettings
+                    return JsonConvert.DeserializeObject<WatchFace.Parser.WatchFace>(jsonStr, new JsonSerializerSettings
                     {
                         MissingMemberHandling = MissingMemberHandling.Error,
                         NullValueHandling = NullValueHandling.Ignore
